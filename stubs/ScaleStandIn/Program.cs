@@ -43,7 +43,7 @@ static void Cas(NetworkStream stream)
 static void Tm(NetworkStream stream)
 {
     using var reader = new StreamReader(stream, System.Text.Encoding.ASCII);
-    string? record;
+    string record;
     while ((record = reader.ReadLine()) != null)
         Console.WriteLine($"TM {record}");
 }
