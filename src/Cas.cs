@@ -51,7 +51,7 @@ namespace DordeRen
                     null,
                     null,
                     null,
-                    (Int32)(plu.Price * Math.Pow(10,Settings.Default.DecimalPoint)),
+                    (Int32)Math.Round(plu.Price * Math.Pow(10,Settings.Default.DecimalPoint)),
                     plu.Type + 1,
                     1));
 
@@ -64,6 +64,7 @@ namespace DordeRen
             Boolean res = false;
             TcpClient client = new TcpClient(IP, Port);
             client.SendTimeout = 5000;
+            client.ReceiveTimeout = 5000;
             NetworkStream stream = client.GetStream();
             stream.WriteTimeout = 5000;
 

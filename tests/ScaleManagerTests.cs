@@ -95,14 +95,14 @@ namespace DordeRen.Tests
         [Fact]
         public void CasGetsAFramePerPLU()
         {
-            byte[] frame = CasFrame(new PLU("12", "2001", "Apples", 4.5, 1));
+            byte[] frame = CasFrame(new PLU("12", "2001", "Apples", 4.35, 1));
 
             Assert.Equal(160, frame.Length);
             Assert.Equal(12u, BitConverter.ToUInt32(frame, 12));
             Assert.Equal(2, frame[16]);
             Assert.Equal("Apples", Encoding.ASCII.GetString(frame, 17, 6));
             Assert.Equal(2001u, BitConverter.ToUInt32(frame, 115));
-            Assert.Equal(450u, BitConverter.ToUInt32(frame, 123));
+            Assert.Equal(435u, BitConverter.ToUInt32(frame, 123));
             Assert.Equal((byte)frame.Skip(2).Take(156).Sum(b => b), frame[158]);
             Assert.Equal(0x0D, frame[159]);
         }
@@ -136,12 +136,34 @@ namespace DordeRen.Tests
         }
 
         [Fact]
-        public void ScalesThatDoNotListenGetNothing()
+        public void CasDirectMessageKeepsEveryLetterOfTheArmenianLigature()
+        {
+            byte[] frame = new PLUCas(1, 1, "Tea", null, null, "աև", 100, 1, 1).GetByteDataArray();
+
+            Assert.Equal(new byte[] { 0xB3, 0xBB, 0xF5, 0x3A }, frame.Skip(frame.Length - 6).Take(4));
+        }
+
+        [Fact]
+        public void ScalesThatDoNotListenOrAnswerGetNothing()
         {
             PLUs goods = Goods(new PLU("12", "2001", "Apples", 4.5, 0));
 
             Assert.False(new Cas("127.0.0.1").Download(goods));
             Assert.False(new JHScaleTMx("127.0.0.1").Download(goods));
+            Assert.False(new ShtrixM("::1").Download(goods));
+
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 20304);
+            silent.Start();
+            try
+            {
+                Task<bool> download = Task.Run(() => new Cas("127.0.0.1").Download(goods));
+                using (TcpClient client = silent.AcceptTcpClient())
+                    Assert.True(download.Wait(15000) && !download.Result);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
 
         [Fact]
@@ -149,10 +171,10 @@ namespace DordeRen.Tests
         {
             Task<byte[]> scale = TcpScale(4001, false);
 
-            Assert.True(new JHScaleTMx("127.0.0.1").Download(Goods(new PLU("7", "123", "Tea Чай", 4.5, 1))));
+            Assert.True(new JHScaleTMx("127.0.0.1").Download(Goods(new PLU("7", "123", "Tea Чай", 4.35, 1))));
 
             Assert.True(scale.Wait(5000));
-            Assert.Equal("!0V0007A0000123000450" + "1" + new string('0', 59) + "B0352036903650101072507490759CDE\r\n",
+            Assert.Equal("!0V0007A0000123000435" + "1" + new string('0', 59) + "B0352036903650101072507490759CDE\r\n",
                 Encoding.ASCII.GetString(scale.Result));
         }
 

@@ -304,7 +304,15 @@ namespace DordeRen
         {
             if (!File.Exists(Properties.Settings.Default.Path))
                 return;
-            PLUs plus = GetPLUs();
+            PLUs plus;
+            try
+            {
+                plus = GetPLUs();
+            }
+            catch
+            {
+                return;
+            }
             notifyIcon.BalloonTipText = "PLU Receive Count : " + plus.items.Count;
             notifyIcon.ShowBalloonTip(5000);
             DownloadPLUs(plus);

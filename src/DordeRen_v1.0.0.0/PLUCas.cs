@@ -136,7 +136,7 @@ namespace DordeRen
             data.AddRange(BitConverter.GetBytes(NutritionNumber));
             data.Add(SaleMessageNumber);
             if (DirectMessage != null)
-                data.AddRange(ReCodeName(DirectMessage, DirectMessage.Length));
+                data.AddRange(ReCodeName(DirectMessage, DirectMessage.Length + DirectMessage.Count(c => c == 'և')));
             data.Add(Last);
             data.Add(GetSumCheck(data));
             data.Add(CR);

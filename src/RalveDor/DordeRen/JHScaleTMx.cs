@@ -33,7 +33,7 @@ namespace DordeRen
                         (!string.IsNullOrWhiteSpace(item.Plu) && !Swap) ? Convert.ToInt32(item.Plu) : Convert.ToInt32(item.Code),
                         (!string.IsNullOrWhiteSpace(item.Code) && !Swap) ? Convert.ToInt32(item.Code) : Convert.ToInt32(item.Plu),
                         Convert.ToString(item.Name),
-                        (Int32)(item.Price * Math.Pow(10, Settings.Default.DecimalPoint)),
+                        (Int32)Math.Round(item.Price * Math.Pow(10, Settings.Default.DecimalPoint)),
                         item.Type));
                     stream.Write(data, 0, data.Length);
                 }

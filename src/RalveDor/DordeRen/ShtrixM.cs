@@ -141,11 +141,12 @@ namespace DordeRen
                 foreach (PLU item in plus.items)
                 {
                     flag = false;
-                    WritePLU(
+                    if (WritePLU(
                         (!string.IsNullOrWhiteSpace(item.Plu) && !Swap) ? Convert.ToUInt32(item.Plu) : Convert.ToUInt32(item.Code),
                         (!string.IsNullOrWhiteSpace(item.Code) && !Swap) ? Convert.ToUInt32(item.Code) : Convert.ToUInt32(item.Plu),
                         Convert.ToString(item.Name),
-                        Convert.ToUInt32(item.Price));
+                        Convert.ToUInt32(item.Price)) == null)
+                        break;
                     flag = true;
                 };
             }
