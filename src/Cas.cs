@@ -112,8 +112,7 @@ namespace DordeRen
             for (var i = 0; i < bytes.Length; i++)
             {
                 int b;
-                var v = (int)bytes[i];
-                var rem = Math.DivRem(v, 16, out b);
+                var rem = Math.DivRem(bytes[i], 16, out b);
 
                 chars[2 * i] = _hexDigits[rem];
                 chars[2 * i + 1] = _hexDigits[b];

@@ -32,7 +32,7 @@ namespace DordeRen
                     byte[] data = Encoding.ASCII.GetBytes(GetRecord(
                         (!string.IsNullOrWhiteSpace(item.Plu) && !Swap) ? Convert.ToInt32(item.Plu) : Convert.ToInt32(item.Code),
                         (!string.IsNullOrWhiteSpace(item.Code) && !Swap) ? Convert.ToInt32(item.Code) : Convert.ToInt32(item.Plu),
-                        Convert.ToString(item.Name),
+                        item.Name,
                         (Int32)Math.Round(item.Price * Math.Pow(10, Settings.Default.DecimalPoint)),
                         item.Type));
                     stream.Write(data, 0, data.Length);

@@ -104,9 +104,9 @@ namespace DordeRen
             data.AddRange(BitConverter.GetBytes(Departament));
             data.AddRange(BitConverter.GetBytes(PLU));
             data.Add(PLUType);
-            data.AddRange(ReCodeName(Name1, 40));
-            data.AddRange(ReCodeName(Name2, 40));
-            data.AddRange(ReCodeName(Name3, 5));
+            data.AddRange(ReCodeName(Name1, name1len));
+            data.AddRange(ReCodeName(Name2, name2len));
+            data.AddRange(ReCodeName(Name3, name3len));
             data.AddRange(BitConverter.GetBytes(Group));
             data.AddRange(BitConverter.GetBytes(Label));
             data.AddRange(BitConverter.GetBytes(AuxLabel));
@@ -151,12 +151,12 @@ namespace DordeRen
                 int i = 0;
                 for (; i < name.Length && i < nameLength; i++)
                 {
-                    uint val = (uint)(name[i]);
+                    uint val = name[i];
                     if (val < 0x80)
                         newName[i] = (byte)(name[i]);
                     else if (armUTF.ContainsKey(val))
                     {
-                        newName[i] = (byte)(armUTF[(uint)(name[i])]);
+                        newName[i] = armUTF[val];
                         if (val.Equals(1415))
                         {
                             name = name.Insert(i + 1, Convert.ToString('ւ'));

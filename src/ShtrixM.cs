@@ -144,7 +144,7 @@ namespace DordeRen
                     if (WritePLU(
                         (!string.IsNullOrWhiteSpace(item.Plu) && !Swap) ? Convert.ToUInt32(item.Plu) : Convert.ToUInt32(item.Code),
                         (!string.IsNullOrWhiteSpace(item.Code) && !Swap) ? Convert.ToUInt32(item.Code) : Convert.ToUInt32(item.Plu),
-                        Convert.ToString(item.Name),
+                        item.Name,
                         Convert.ToUInt32(item.Price)) == null)
                         break;
                     flag = true;
