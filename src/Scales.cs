@@ -8,12 +8,12 @@ namespace DordeRen
     public class Scales
     {
         static string filename = "scales";
-        List<Scale> bc;
+        List<Scale> _items;
         [XmlArrayItem("items")]
         public List<Scale> items
         {
-            get { return bc; }
-            set { bc = value; }
+            get { return _items; }
+            set { _items = value; }
         }
 
         public Scales()
